@@ -241,6 +241,18 @@ namespace UnityEngine
             return _components.FirstOrDefault(type.IsInstanceOfType);
         }
 
+        /// <summary>Calls the method on every running behaviour of this object that has it.</summary>
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            foreach (MonoBehaviour behaviour in _components.OfType<MonoBehaviour>().ToList())
+            {
+                if (behaviour.Running)
+                {
+                    behaviour.Call(methodName, value);
+                }
+            }
+        }
+
         public static GameObject FindGameObjectWithTag(string tag)
         {
             return Scene.Objects.FirstOrDefault(go => go.Live && go.tag == tag);
@@ -560,6 +572,12 @@ namespace UnityEngine
             }
             Waiting = Routine.Current;
         }
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
     }
 
     public class YieldInstruction
