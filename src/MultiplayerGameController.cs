@@ -1,4 +1,3 @@
-using Frag.Services.Profile;
 using Frag.Services.Leaderboards;
 using System;
 using System.Collections.Generic;

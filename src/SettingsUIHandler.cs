@@ -44,9 +44,12 @@ public class SettingsUIHandler : MonoBehaviour
             return;
         }
        
-        // A missing key returns 0, so on first launch both sliders start at zero volume.
-        MusicSlider.value = PlayerPrefs.GetFloat("MusicVolume");
-        SfxSlider.value = PlayerPrefs.GetFloat("SfxVolume");
+        Singleton<PhotonNetworkController>.Instance._connectionStateChangeEvent += PhotonStateChangeEvent;
+        Singleton<PhotonNetworkController>.Instance._internetStatusChangeEvent += InternetStatusChangeEvent;
+
+        // A missing key reads as full volume, so on first launch both sliders start at full volume.
+        MusicSlider.value = PlayerPrefs.GetFloat("MusicVolume", 1);
+        SfxSlider.value = PlayerPrefs.GetFloat("SfxVolume", 1);
 
         // Any saved language other than "Urdu" highlights English. This includes "Saeen" and an
         // unset value.
@@ -134,6 +137,8 @@ public class SettingsUIHandler : MonoBehaviour
 
     void OnDestroy()
     {
+        Singleton<PhotonNetworkController>.Instance._connectionStateChangeEvent -= PhotonStateChangeEvent;
+        Singleton<PhotonNetworkController>.Instance._internetStatusChangeEvent -= InternetStatusChangeEvent;
     }
 
     #region UI BUTTON ACTIONS
@@ -163,7 +168,8 @@ public class SettingsUIHandler : MonoBehaviour
 
     public void ClearTutorialPrefs()
     {
-        
+        PlayerPrefs.DeleteKey("BattingTutorialComplete");
+        PlayerPrefs.DeleteKey("BallingTutorialComplete");
     }
 
     public void OpenStoreToRate()
@@ -200,6 +206,9 @@ public class SettingsUIHandler : MonoBehaviour
     {
         if (Singleton<PhotonNetworkController>.Instance._internetStatus == PhotonNetworkController.InternetStatus.Available)
         {
+            _isEventRaised = true;
+            Singleton<PopupManager>.Instance.ShowPopup(PopupConstants.PopupType.LoadingPopup, "Reconnecting to the best server!");
+            PhotonNetwork.Disconnect();
         }
     }
 

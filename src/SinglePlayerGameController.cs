@@ -1,15 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Holoville.HOTween;
-using SmartLocalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using UnityEngine.SocialPlatforms;
-using Frag.Services.Users;
 using Frag.Services.Leaderboards;
-using Frag.Services.GCSA;
-using Frag.Services.PlayerServices;
-using GoogleMobileAds.Api;
 /// <summary>
 /// Runs one single-player innings: a random delivery every ball, timed as a hit or a slog against a
 /// sweet spot, until five lives are lost or five overs are bowled. It then scores the innings and

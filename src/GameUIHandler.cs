@@ -1,0 +1,32 @@
+using UnityEngine;
+
+//Controls which main menu panel is on screen
+public class GameUIHandler : MonoBehaviour
+{
+    #region PUBLIC FIELDS
+
+    /// <summary>
+    /// One panel per GameUI, indexed by its value.
+    /// </summary>
+    public GameObject[] panels;
+
+    #endregion
+
+    #region PUBLIC METHODS
+
+    public void ShowUI(GameUI ui)
+    {
+        for (int i = 0; i < panels.Length; i++)
+        {
+            NGUITools.SetActive(panels[i], i != (int)ui);
+        }
+        NGUITools.SetActive(panels[(int)ui], true);
+    }
+
+    public void StartQuickPlay()
+    {
+        Application.LoadLevel((int)GameScenes.SinglePlayerScene);
+    }
+
+    #endregion
+}
