@@ -90,7 +90,8 @@ public static class Player
                 : go.GetComponent<UISlider>() is UISlider slider ? "slider " + slider.value
                 : go.GetComponent<UITexture>() is UITexture texture ? "texture " + texture.mainTexture?.name
                 : go.GetComponent<UI2DSprite>() is UI2DSprite sprite2D ? "sprite " + sprite2D.sprite2D?.name
-                : go.GetComponent<Animator>() is Animator animator ? "animator speed " + animator.speed + " " + string.Join(",", animator.triggers)
+                : go.GetComponent<Animator>() is Animator animator ? "animator speed " + animator.speed + " " + animator.triggers.LastOrDefault()
+                : go.GetComponent<Behaviour>() == null && go.GetComponent<SpriteRenderer>() == null ? "shown"
                 : null;
             if (shows != null)
             {

@@ -18,9 +18,8 @@ public class GameUIHandler : MonoBehaviour
     {
         for (int i = 0; i < panels.Length; i++)
         {
-            NGUITools.SetActive(panels[i], i != (int)ui);
+            NGUITools.SetActive(panels[i], i == (int)ui);
         }
-        NGUITools.SetActive(panels[(int)ui], true);
     }
 
     public void StartQuickPlay()
