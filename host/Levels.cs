@@ -116,6 +116,7 @@ public static class Levels
         game._batsman.gameObject.AddComponent<Animator>();
         game._timerPanel = new GameObject("MultiplayerGameController._timerPanel");
         game._timerPanel.transform.parent = game.transform;
+        game._timerPanel.SetActive(false);
         game._ballTimer = Make<TweenRotation>("BallTimer", game._timerPanel.transform);
         game._ballTimer.duration = 5;
         game._ballTimer.enabled = false;
