@@ -103,6 +103,7 @@ public static class Levels
         timerHand.onFinished.Add(new EventDelegate(game.HideTimerAndBowl));
         game.TimerHand = timerHand.gameObject;
         Fill(game);
+        game.volumeButton.normalSprite = "VolumeUpButton";
         Make<Animator>("EventAnimation", null).gameObject.AddComponent<EventAnimation>();
     }
 
@@ -122,6 +123,7 @@ public static class Levels
         game._ballTimer.enabled = false;
         game._ballTimer.onFinished.Add(new EventDelegate(game.PreCountdown));
         Fill(game);
+        game.volumeButton.normalSprite = "VolumeUpButton";
         Make<Animator>("EventAnimation", null).gameObject.AddComponent<EventAnimation>();
     }
 

@@ -12,6 +12,7 @@ public class Session
     public const float FrameTime = 0.02f;
 
     private readonly List<Func<string, bool>> _players = new List<Func<string, bool>>();
+    private readonly List<PlayerContext> _contexts = new List<PlayerContext>();
     private readonly TextWriter _output;
 
     public bool Quit { get; private set; }
@@ -25,6 +26,7 @@ public class Session
         for (int number = 1; number <= players; number++)
         {
             PlayerContext context = new PlayerContext();
+            _contexts.Add(context);
             Type player = context.LoadFromAssemblyPath(typeof(Session).Assembly.Location).GetType("Player");
             _players.Add((Func<string, bool>)player.GetMethod("Start").Invoke(null, new object[] { number, output }));
         }
@@ -65,6 +67,12 @@ public class Session
         {
             _output.WriteLine("no player " + player);
         }
+    }
+
+    /// <summary>Loads an assembly into player N's context, so that its code sees that player's statics.</summary>
+    public Assembly LoadIntoPlayer(int player, string path)
+    {
+        return _contexts[player - 1].LoadFromAssemblyPath(path);
     }
 
     public static void Main(string[] args)

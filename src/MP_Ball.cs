@@ -28,6 +28,7 @@ public class MP_Ball : Photon.MonoBehaviour
         {
             photonView.RPC("HitWicket", PhotonTargets.All);
         }
+        yield return new WaitForSeconds(SP_Ball.OutcomeTime);
 
         fourHit = twoHit = sixHit = false;
         if (BowlEvent != null)

@@ -47,12 +47,15 @@ public class PhotonChatManager : MonoBehaviour, IChatClientListener
 
     #region PUBLIC METHODS
 
-    /// <summary>Connects as the player's name; the status is Connecting until the chat answers.</summary>
+    /// <summary>
+    /// Connects as the player's name. The status is Connecting until the chat answers; only the
+    /// answer raises ChatConnectionStatus.
+    /// </summary>
     public void Connect()
     {
         _chatClient = new ChatClient(this);
         _chatClient.Connect(GameState.Instance.Player.Name);
-        SetStatus(ChatStatus.Connecting);
+        CurrentChatStatus = ChatStatus.Connecting;
     }
 
     public void DisconnectChat()

@@ -14,6 +14,11 @@ public class SP_Ball : MonoBehaviour
     public bool twoHit;
     public bool sixHit;
 
+    /// <summary>
+    /// How long the outcome stays on screen before the next delivery.
+    /// </summary>
+    public const float OutcomeTime = 1f;
+
     public void Bowl(float tween1, float tween2)
     {
         StartCoroutine(Deliver(tween1, tween2));
@@ -29,6 +34,7 @@ public class SP_Ball : MonoBehaviour
         {
             FindObjectOfType<SinglePlayerGameController>().Bowled();
         }
+        yield return new WaitForSeconds(OutcomeTime);
 
         fourHit = twoHit = sixHit = false;
         if (BowlEvent != null)

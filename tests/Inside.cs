@@ -1,0 +1,24 @@
+using System;
+using Frag.Services;
+using Frag.Services.UserManagement;
+using UnityEngine;
+
+/// <summary>
+/// Test code that runs in a player's own context (see Play.Inside), so it sees that player's statics.
+/// </summary>
+public static class Inside
+{
+    /// <summary>The device account's game data, as the backend now holds it.</summary>
+    public static string SavedUserData()
+    {
+        string data = null;
+        new UserManagementService("CRICKET_API_KEY", 1, Protocol.Https).GetUserData(
+            PlayerPrefs.GetString("FragUserName"), PlayerPrefs.GetString("FragPassword"), response => data = response.Data.ToString());
+        return data;
+    }
+
+    public static void LastEnergyTime(double minutesAgo, int energy)
+    {
+        Singleton<GameDataHandler>.Instance.SetLastEnergyTime(DateTime.UtcNow.AddMinutes(-minutesAgo), energy);
+    }
+}
