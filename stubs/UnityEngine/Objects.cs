@@ -54,16 +54,6 @@ namespace UnityEngine
             return ((GameObject)original).Clone(null);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Instantiate(original);
-        }
-
         /// <summary>Destroyed at the end of the frame, as Unity does.</summary>
         public static void Destroy(Object obj)
         {
@@ -124,10 +114,6 @@ namespace UnityEngine
         readonly List<Component> _components = new List<Component>();
         bool _activeSelf = true;
         internal bool _inScene;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, true)
         {
@@ -357,7 +343,6 @@ namespace UnityEngine
 
         public Vector3 position;
         public Quaternion rotation = Quaternion.identity;
-        public Vector3 localEulerAngles;
 
         public Transform parent
         {

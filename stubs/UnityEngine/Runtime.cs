@@ -39,7 +39,6 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isLoadingLevel { get; internal set; }
-        public static int loadedLevel { get; internal set; }
 
         public static NetworkReachability internetReachability
         {
@@ -184,12 +183,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random _random = new System.Random();
-
-        public static int seed
-        {
-            set { _random = new System.Random(value); }
-        }
+        static readonly System.Random _random = new System.Random();
 
         /// <summary>The upper bound is excluded.</summary>
         public static int Range(int min, int max)
@@ -223,13 +217,6 @@ namespace UnityEngine
     public struct Vector3
     {
         public float x, y, z;
-
-        public Vector3(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-        }
     }
 
     public struct Quaternion
@@ -257,11 +244,6 @@ namespace UnityEngine
         public static Color white
         {
             get { return new Color(1, 1, 1); }
-        }
-
-        public override string ToString()
-        {
-            return string.Format("RGBA({0:0.0}, {1:0.0}, {2:0.0}, {3:0.0})", r, g, b, a);
         }
     }
 

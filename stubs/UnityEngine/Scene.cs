@@ -112,7 +112,6 @@ namespace UnityEngine
             {
                 go.DestroyNow();
             }
-            Application.loadedLevel = level;
             Scene.Building = true;
             LevelBuilder(level);
             Scene.Building = false;
