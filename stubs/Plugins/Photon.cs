@@ -230,16 +230,6 @@ public static class PhotonNetwork
         }
     }
 
-    internal static Hashtable ToHashtable(Dictionary<string, object> properties)
-    {
-        Hashtable table = new Hashtable();
-        foreach (KeyValuePair<string, object> pair in properties)
-        {
-            table[pair.Key] = pair.Value;
-        }
-        return table;
-    }
-
     internal static void SendMonoMessage(string method, object value = null)
     {
         foreach (GameObject go in Object.FindObjectsOfType(typeof(GameObject)))
@@ -341,11 +331,6 @@ public class PhotonPlayer
         get { return _player.Room != null && _player.Room.Master == _player; }
     }
 
-    public Hashtable customProperties
-    {
-        get { return PhotonNetwork.ToHashtable(_player.Properties); }
-    }
-
     public void SetCustomProperties(Hashtable properties)
     {
         PhotonNetwork.Merge(_player.Properties, properties);
@@ -383,11 +368,6 @@ public class Room
         set { _room.Visible = value; }
     }
 
-    public Hashtable customProperties
-    {
-        get { return PhotonNetwork.ToHashtable(_room.Properties); }
-    }
-
     public void SetCustomProperties(Hashtable properties)
     {
         PhotonNetwork.Merge(_room.Properties, properties);
@@ -399,12 +379,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
 {
     public int viewID;
     public int ownerId;
-
-    /// <summary>A scene object (no owner) is the master's.</summary>
-    public bool isMine
-    {
-        get { return ownerId == 0 ? PhotonNetwork.isMasterClient : ownerId == PhotonNetwork._self.Id; }
-    }
 
     public static PhotonView Find(int viewID)
     {

@@ -260,7 +260,7 @@ namespace UnityEngine
             }
             if (parent == null)
             {
-                Scene.Enter(copy, true);
+                Scene.Enter(copy);
             }
             return copy;
         }
@@ -319,12 +319,6 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
@@ -381,11 +375,6 @@ namespace UnityEngine
                     yield return go;
                 }
             }
-        }
-
-        internal override Component Copy()
-        {
-            throw new InvalidOperationException("a transform is not copied");
         }
     }
 

@@ -39,7 +39,7 @@ namespace UnityEngine
         }
 
         /// <summary>Puts a new object tree into the scene and, unless a level is being built, wakes it.</summary>
-        internal static void Enter(GameObject root, bool wake)
+        internal static void Enter(GameObject root)
         {
             foreach (GameObject go in root.transform.Tree())
             {
@@ -49,7 +49,7 @@ namespace UnityEngine
                     Objects.Add(go);
                 }
             }
-            if (wake && !Building)
+            if (!Building)
             {
                 foreach (GameObject go in root.transform.Tree().ToList())
                 {
