@@ -73,6 +73,11 @@ public static class Player
             return;
         }
         MethodInfo method = type.GetMethod(parts[1]);
+        if (method == null)
+        {
+            Debug.Log("Nothing to press: no " + target);
+            return;
+        }
         object[] values = method.GetParameters()
             .Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
             .ToArray();

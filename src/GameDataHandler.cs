@@ -41,9 +41,17 @@ public class GameDataHandler : MonoBehaviour
         Singleton<FragServerManager>.Instance.SaveGameData(JObject.FromObject(GameState.Instance));
     }
 
+    /// <summary>Keeps the energy and the start of its refill period; at full energy no timestamp is kept.</summary>
     public void SetLastEnergyTime(DateTime time, int energy)
     {
-        PlayerPrefs.SetString(TimeStampKey, time.Ticks.ToString());
+        if (energy >= MaxEnergy)
+        {
+            PlayerPrefs.DeleteKey(TimeStampKey);
+        }
+        else
+        {
+            PlayerPrefs.SetString(TimeStampKey, time.Ticks.ToString());
+        }
         PlayerPrefs.SetInt(PlayerEnergyKey, energy);
     }
 

@@ -930,7 +930,7 @@ public class MultiplayerGameController : Photon.MonoBehaviour
     [RPC]
     public void MediumBall()
     {
-        if(_ballType == BallType.Short)
+        if(_ballType == BallType.Short || _ballType == BallType.Fail)
         {
             Instantiate(_shortPrefab);
             sweetValue = _metadata.BallList[1].SweetSpot;
@@ -975,7 +975,7 @@ public class MultiplayerGameController : Photon.MonoBehaviour
     [RPC]
     public void FastBall()
     {
-        if(_ballType == BallType.Short)
+        if(_ballType == BallType.Short || _ballType == BallType.Fail)
         {
             Instantiate(_shortPrefab);
             sweetValue = _metadata.BallList[2].SweetSpot;

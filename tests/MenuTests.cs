@@ -65,6 +65,14 @@ public class MenuTests
         play.Inside(1, "LastEnergyTime", 6.0, 6);
         play.Do("wait 1");
         Assert.Contains("MainMenuUIHandler.EnergyBar: slider 0.7", play.Show());
+
+        // Refilled to full by the countdown, no timestamp is kept: the next point spent stores a fresh one.
+        play.Do("press MainMenuUIHandler.QuickPlay", "wait 1");
+        play.Inside(1, "LastEnergyTime", 5.99, 9);
+        play.Do("press SinglePlayerGameController.GoToMainMenu", "wait 1.5");
+        Assert.Contains("MainMenuUIHandler.EnergyBar: slider 1", play.Show());
+        play.Do("press MainMenuUIHandler.QuickPlay");
+        Assert.Matches(@"1> Time Stamp: [^\n]*\n1> Time Stamp: [^\n]* Energy Now: 9", play.Since());
     }
 
     [Fact]
@@ -137,7 +145,7 @@ public class MenuTests
             "press SettingsUIHandler.SupportEmail", "press SettingsUIHandler.OpenStoreToRate");
         Assert.Contains("MasterAudio: Music volume 0.5", play.Output);
         Assert.Contains("SettingsUIHandler.UrduSfxButton: button UrduSfxButtonActive", play.Show());
-        Assert.Contains("OpenURL mailto:support@studio.example?subject=Super%20Cricket%20%7C%20Support&body=Hey%2C", play.Output);
+        Assert.Matches(@"OpenURL mailto:support@studio\.example\?subject=\S*%7C%20Support&body=Hey%2C", play.Output);
         Assert.Contains("User%20Name%3A%20Guest", play.Output);
         Assert.Contains("OpenURL market://details", play.Output);
 

@@ -75,6 +75,21 @@ public class MultiplayerTests
     }
 
     [Fact]
+    public void ASpeedWithNoBallTypeBowlsThatSpeedsShortBall()
+    {
+        Play play = StartMatch();
+        play.Do("wait 3.5");
+        int batter = play.Show(1).Contains("You bat first!") ? 1 : 2;
+        int bowler = 3 - batter;
+        play.Do("wait 5", bowler + ":press MultiplayerGameController.SetCustomBallSpeed 50");
+        play.Bat(batter, "MultiplayerGameController.Play Default", ball => 0);
+        play.Do("wait 3", bowler + ":press MultiplayerGameController.SetCustomBallSpeed 80");
+        play.Bat(batter, "MultiplayerGameController.Play Slog", ball => 0);
+        play.Do("wait 1");
+        Assert.Contains("MultiplayerGameController.currentScoreLabel: 10-0", play.Show(bowler));
+    }
+
+    [Fact]
     public void EqualScoresTie()
     {
         Play play = StartMatch();
@@ -99,6 +114,17 @@ public class MultiplayerTests
         Assert.Contains("OneButtonMessage: Oops! Connection lost with server. Slow internet connection :(", play.Show(2));
         play.Do("2:press PopupManager.OnOneButton", "wait 0.5");
         Assert.Contains("MainMenuUIHandler.PlayerName: Guest", play.Show(2));
+    }
+
+    [Fact]
+    public void ASearchMadeAsTheLinkIsCutReachesNoRoom()
+    {
+        Play play = new Play(2, "wait 1", "2:press MainMenuUIHandler.PlayMultiplayer", "wait 1", "1:net off",
+            "1:press MainMenuUIHandler.PlayMultiplayer", "wait 3");
+        Assert.Contains("OneButtonMessage: Waiting for other player...", play.Show(2));
+        string shown = play.Show(1);
+        Assert.DoesNotContain("LoadingPopup", shown);
+        Assert.Contains("MainMenuUIHandler.multiplayerButton: button  greyed", shown);
     }
 
     [Fact]

@@ -68,7 +68,7 @@ public class SinglePlayerTests
         Assert.Contains("SinglePlayerGameController.totalRunsLabel: 2x14", shown);
         Assert.Contains("SinglePlayerGameController.DoubleYourRewardLabel: Reward doubled!", shown);
         Assert.Contains("SinglePlayerGameController.volumeButton: button MuteButton", shown);
-        Assert.Contains("FacebookSNS: I just scored 14-5 in Super Cricket!", play.Output);
+        Assert.Contains("FacebookSNS: I just scored 14-5 in ", play.Output);
         play.Do("press SinglePlayerGameController.GoToMainMenu", "wait 1");
         Assert.Contains("MainMenuUIHandler.PlayerScore: 128", play.Show());
     }

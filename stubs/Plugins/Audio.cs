@@ -1,29 +1,24 @@
-// Stand-in for the MasterAudio sound engine and HOTween: nothing is heard; MasterAudio keeps what
-// plays, the mute state and the bus volumes, and logs each change.
-using System.Collections.Generic;
+// Stand-in for the MasterAudio sound engine and HOTween: nothing is heard; MasterAudio keeps the mute
+// state and logs each change.
 using UnityEngine;
 
 public static class MasterAudio
 {
-    private static readonly HashSet<string> _playing = new HashSet<string>();
-    private static readonly Dictionary<string, float> _busVolumes = new Dictionary<string, float>();
     private static bool _muted;
 
     public static void PlaySound(string soundName)
     {
-        _playing.Add(soundName);
         Debug.Log("MasterAudio: playing " + soundName + (_muted ? " (muted)" : string.Empty));
     }
 
     public static void FadeOutAllOfSound(string soundName, float fadeTime)
     {
-        _playing.Remove(soundName);
         Debug.Log("MasterAudio: fading out " + soundName);
     }
 
+    /// <summary>Nothing is heard, so there is nothing to stop.</summary>
     public static void StopEverything()
     {
-        _playing.Clear();
     }
 
     public static void MuteEverything()
@@ -40,7 +35,6 @@ public static class MasterAudio
 
     public static void SetBusVolumeByName(string busName, float volume)
     {
-        _busVolumes[busName] = volume;
         Debug.Log("MasterAudio: " + busName + " volume " + volume);
     }
 }

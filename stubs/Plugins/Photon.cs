@@ -152,25 +152,45 @@ public static class PhotonNetwork
         SendMonoMessage("OnDisconnectedFromPhoton");
     }
 
+    /// <summary>With the link cut nothing reaches the relay: the client disconnects, as Service does.</summary>
+    internal static bool Reachable()
+    {
+        if (Application.internetReachability == NetworkReachability.NotReachable)
+        {
+            Disconnect();
+            return false;
+        }
+        return true;
+    }
+
     public static void JoinRandomRoom()
     {
-        PhotonRelay.JoinRandomRoom(_self);
+        if (Reachable())
+        {
+            PhotonRelay.JoinRandomRoom(_self);
+        }
     }
 
     public static void CreateRoom(string roomName, bool isVisible, bool isOpen, int maxPlayers)
     {
-        PhotonRelay.CreateRoom(_self, roomName, isVisible, isOpen, maxPlayers);
+        if (Reachable())
+        {
+            PhotonRelay.CreateRoom(_self, roomName, isVisible, isOpen, maxPlayers);
+        }
     }
 
     public static void LeaveRoom()
     {
-        PhotonRelay.LeaveRoom(_self);
+        if (Reachable())
+        {
+            PhotonRelay.LeaveRoom(_self);
+        }
     }
 
     /// <summary>The master sets the room's level, so the others load it too.</summary>
     public static void LoadLevel(int level)
     {
-        if (isMasterClient)
+        if (isMasterClient && Reachable())
         {
             PhotonRelay.SetLevel(_self, level);
         }
@@ -194,7 +214,7 @@ public static class PhotonNetwork
 
     private static GameObject Spawn(string prefabName, int viewId, int owner)
     {
-        if (inRoom)
+        if (inRoom && Reachable())
         {
             PhotonRelay.ToRoom(_self, false, new RelayMessage { Kind = RelayEvent.Instantiate, Name = prefabName, View = viewId, Number = owner });
         }
@@ -392,7 +412,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
         {
             Execute(methodName, parameters);
         }
-        if (PhotonNetwork.inRoom)
+        if (PhotonNetwork.inRoom && PhotonNetwork.Reachable())
         {
             PhotonRelay.ToRoom(PhotonNetwork._self, target == PhotonTargets.AllViaServer,
                 new RelayMessage { Kind = RelayEvent.Rpc, View = viewID, Name = methodName, Args = parameters });
@@ -424,13 +444,19 @@ public class PhotonView : UnityEngine.MonoBehaviour
     /// <summary>The owner (the master for a scene object) is asked through OnOwnershipRequest.</summary>
     public void RequestOwnership()
     {
-        PhotonRelay.ToPlayer(PhotonNetwork._self, ownerId != 0 ? ownerId : PhotonNetwork._self.Room.Master.Id,
-            new RelayMessage { Kind = RelayEvent.OwnershipRequest, View = viewID });
+        if (PhotonNetwork.Reachable())
+        {
+            PhotonRelay.ToPlayer(PhotonNetwork._self, ownerId != 0 ? ownerId : PhotonNetwork._self.Room.Master.Id,
+                new RelayMessage { Kind = RelayEvent.OwnershipRequest, View = viewID });
+        }
     }
 
     public void TransferOwnership(int newOwnerId)
     {
         ownerId = newOwnerId;
-        PhotonRelay.ToRoom(PhotonNetwork._self, false, new RelayMessage { Kind = RelayEvent.Owner, View = viewID, Number = newOwnerId });
+        if (PhotonNetwork.Reachable())
+        {
+            PhotonRelay.ToRoom(PhotonNetwork._self, false, new RelayMessage { Kind = RelayEvent.Owner, View = viewID, Number = newOwnerId });
+        }
     }
 }

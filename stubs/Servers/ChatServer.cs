@@ -1,5 +1,6 @@
 // Stand-in for the Photon Chat server: connections, channels, and messages delivered to each
-// subscriber's queue. Shared by every player; the host posts as any sender with Publish.
+// subscriber's queue. Shared by every player; the host posts on the public channel as another
+// user with PostAsUser.
 using System.Collections.Generic;
 
 namespace Servers

@@ -2,7 +2,6 @@
 // player prefs, resources, logging, maths and the plain asset types.
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -115,20 +114,12 @@ namespace UnityEngine
 
     public static class Resources
     {
-        /// <summary>A registered prefab, else a text file under Resources/, else a blank placeholder named after the path.</summary>
+        /// <summary>A registered prefab, else a blank placeholder named after the path.</summary>
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (EngineHost.Prefabs.TryGetValue(path, out GameObject prefab))
             {
                 return prefab;
-            }
-            foreach (string extension in new[] { ".json", ".txt" })
-            {
-                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + extension);
-                if (File.Exists(file))
-                {
-                    return new TextAsset(File.ReadAllText(file)) { name = path };
-                }
             }
             if (systemTypeInstance == typeof(GameObject))
             {
@@ -257,16 +248,6 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-    }
-
-    public class TextAsset : Object
-    {
-        public TextAsset(string text)
-        {
-            this.text = text;
-        }
-
-        public string text { get; private set; }
     }
 
     public class SpriteRenderer : Component
