@@ -59,6 +59,8 @@ public class MainMenuUIHandler : MonoBehaviour
     private AdmobAdListener _admobAdListener;
 
     private bool energyAd;
+
+    private IEnumerator _energyBarRoutine;
     #endregion
 
     #region UTILITY PROPERTIES
@@ -184,8 +186,8 @@ public class MainMenuUIHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// The chat, network and energy handlers are removed only while a level is loading. The AdMob
-    /// handler is not removed here.
+    /// The chat, network and energy handlers are removed here only while a level is loading (OnDisable
+    /// removes the energy handler as well). The AdMob handler is not removed here.
     /// </summary>
     void OnDestroy()
     {
@@ -202,8 +204,7 @@ public class MainMenuUIHandler : MonoBehaviour
             GameState.Instance.OnEnergyChanged -= PlayerEnergyChanged;
         }
 
-        // StopCoroutine is passed a new iterator here, not the one started in OnEnable.
-        StopCoroutine(UpdateEnergyBar());
+        StopCoroutine(_energyBarRoutine);
     }
 
     #endregion
@@ -307,14 +308,19 @@ public class MainMenuUIHandler : MonoBehaviour
 				// Time remaining equals last loss time plus RemainingTime minus now. For example,
 				// a loss at 12:00:00 with 6 minutes remaining, read at 12:04:30, shows 01:30.
 				TimeSpan timeSpan = lastEnergyTime.Add(Singleton<GameDataHandler>.Instance.RemainingTime) - DateTime.UtcNow;
+				// A countdown that passed zero between ticks (the app was away) counts as zero.
+				if(timeSpan < TimeSpan.Zero)
+				{
+					timeSpan = TimeSpan.Zero;
+				}
 				energyTimer.text = timeSpan.Minutes.ToString("00") + ":" + timeSpan.Seconds.ToString("00");
-				// Only minutes and seconds are checked, so hours are ignored. If a tick is missed
-				// and the value goes negative, this test never matches.
+				// Only minutes and seconds are checked, so hours are ignored.
 				if(timeSpan.Minutes == 0 && timeSpan.Seconds == 0)
 				{	
-					// Adds one energy point, restarts the timestamp from now, and resets the
-					// interval to 6 minutes.
-					Singleton<GameDataHandler>.Instance.SetLastEnergyTime(DateTime.UtcNow,  ++GameState.Instance.PlayerEnergy);
+					// Adds one energy point, starts the next period where this one ended (so
+					// periods missed while away give a point each tick), and resets the interval
+					// to 6 minutes.
+					Singleton<GameDataHandler>.Instance.SetLastEnergyTime(lastEnergyTime.Add(Singleton<GameDataHandler>.Instance.RemainingTime),  ++GameState.Instance.PlayerEnergy);
 					Singleton<GameDataHandler>.Instance.RemainingTime = TimeSpan.FromMinutes(6);
 				}
 			}
@@ -633,7 +639,8 @@ public class MainMenuUIHandler : MonoBehaviour
         // Energy is reloaded from PlayerPrefs, with 0 if the key is missing. Because the handler
         // is already subscribed, this assignment may trigger PlayerEnergyChanged.
         GameState.Instance.PlayerEnergy = PlayerPrefs.GetInt("PlayerEnergyKey", 0);
-        StartCoroutine(UpdateEnergyBar());
+        _energyBarRoutine = UpdateEnergyBar();
+        StartCoroutine(_energyBarRoutine);
         RefreshStadiumAndPlayer();
         RefreshScore();
 	}
@@ -642,7 +649,8 @@ public class MainMenuUIHandler : MonoBehaviour
     {
         _vungleAdListener.AdSeenEvent -= VungleAdSeen;
         _admobAdListener.AdSeenEvent -= AdSeen;
-        StopCoroutine(UpdateEnergyBar());
+        GameState.Instance.OnEnergyChanged -= PlayerEnergyChanged;
+        StopCoroutine(_energyBarRoutine);
     }
 
 

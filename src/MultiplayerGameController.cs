@@ -491,7 +491,7 @@ public class MultiplayerGameController : Photon.MonoBehaviour
         totalScore = 0;
 
         float stadiumBonus = _metadata.GetStaidumByName(GameState.Instance.CurrentStadium).ScoreMult;
-		int characterBonus = Mathf.CeilToInt (GameState.Instance.Player.Skins.Count * 0.1f * score);
+		int characterBonus = Mathf.CeilToInt (GameState.Instance.Player.Skins.Count * 0.1f * (_role == Role.Batting ? score : targetScore));
 
         if(!forceWon)
         {

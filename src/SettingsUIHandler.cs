@@ -125,6 +125,7 @@ public class SettingsUIHandler : MonoBehaviour
         {
             case PhotonNetworkController.InternetStatus.Available:
                 PingAndReconnectButton.isEnabled = true;
+                NGUITools.SetActive(LatencyPanel, true);
                 break;
 
             case PhotonNetworkController.InternetStatus.Unavailable:

@@ -588,10 +588,11 @@ public class SinglePlayerGameController : Photon.MonoBehaviour
     void AdSeen()
     {
         // The pause screen may have been raised by OnApplicationPause when the app regained focus
-        // after the interstitial.
+        // after the interstitial, which also stopped time.
         if (NGUITools.GetActive(_pauseScreen))
         {
             NGUITools.SetActive(_pauseScreen, false);
+            Time.timeScale = 1;
         }
         StartGame();
     }

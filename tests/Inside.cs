@@ -17,6 +17,16 @@ public static class Inside
         return data;
     }
 
+    /// <summary>As on a device: the app goes to the background for the interstitial and is back before its close reaches the game.</summary>
+    public static void AppResumesBeforeTheAdCloses()
+    {
+        AdmobAd.Instance().InterstitialClosed += () =>
+        {
+            EngineHost.Pause(true);
+            EngineHost.Pause(false);
+        };
+    }
+
     public static void LastEnergyTime(double minutesAgo, int energy)
     {
         Singleton<GameDataHandler>.Instance.SetLastEnergyTime(DateTime.UtcNow.AddMinutes(-minutesAgo), energy);

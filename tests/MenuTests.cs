@@ -66,6 +66,13 @@ public class MenuTests
         play.Do("wait 1");
         Assert.Contains("MainMenuUIHandler.EnergyBar: slider 0.7", play.Show());
 
+        // Back after a period and a half away, the countdown passed zero between ticks: a point a period gone.
+        play.Inside(1, "LastEnergyTime", 9.0, 7);
+        play.Do("wait 2");
+        shown = play.Show();
+        Assert.Contains("MainMenuUIHandler.EnergyBar: slider 0.8", shown);
+        Assert.Matches(@"MainMenuUIHandler.energyTimer: 0[23]:[0-5][0-9]", shown);
+
         // Refilled to full by the countdown, no timestamp is kept: the next point spent stores a fresh one.
         play.Do("press MainMenuUIHandler.QuickPlay", "wait 1");
         play.Inside(1, "LastEnergyTime", 5.99, 9);

@@ -59,7 +59,9 @@ public class MultiplayerTests
 
         string winner = play.Show(batter);
         Assert.Contains("MultiplayerGameController.winRunsLabel: 6", winner);
-        Assert.Contains("MultiplayerGameController.winTotalPointsLabel: 56", winner);
+        // The winner ends bowling: its character bonus comes from its own 6 runs.
+        Assert.Contains("MultiplayerGameController.winCharacterBonusLabel: 1", winner);
+        Assert.Contains("MultiplayerGameController.winTotalPointsLabel: 57", winner);
         string loser = play.Show(bowler);
         Assert.Contains("MultiplayerGameController._lostBanner: shown", loser);
         Assert.Contains("MultiplayerGameController.lostTotalPointsLabel: 10", loser);
@@ -67,11 +69,11 @@ public class MultiplayerTests
         play.Do(batter + ":press MultiplayerGameController.WatchAd", batter + ":press MultiplayerGameController.VolumeToggle",
             batter + ":press MultiplayerGameController.ShareScoreOnFB");
         winner = play.Show(batter);
-        Assert.Contains("winTotalPointsLabel: 2x56", winner);
+        Assert.Contains("winTotalPointsLabel: 2x57", winner);
         Assert.Contains("MultiplayerGameController.volumeButton: button MuteButton", winner);
-        Assert.Contains(batter + "> FacebookSNS: I just scored 56-", play.Output);
+        Assert.Contains(batter + "> FacebookSNS: I just scored 57-", play.Output);
         play.Do(batter + ":press MultiplayerGameController.GoToMainMenu", "wait 1");
-        Assert.Contains("MainMenuUIHandler.PlayerScore: 212", play.Show(batter));
+        Assert.Contains("MainMenuUIHandler.PlayerScore: 214", play.Show(batter));
     }
 
     [Fact]

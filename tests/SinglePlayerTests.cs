@@ -85,7 +85,13 @@ public class SinglePlayerTests
         play.Do("press SinglePlayerGameController.ResumeGame");
         play.WaitFor("startTime", 4);
 
-        for (int energy = 8; energy >= 0; energy--)
+        // Back in front before the next game's interstitial closes: closing it lifts the pause.
+        play.Inside(1, "AppResumesBeforeTheAdCloses");
+        play.Do("press SinglePlayerGameController.PlayAgain", "wait 0.1");
+        Assert.Contains("AdmobAd: interstitial shown", play.Since());
+        play.WaitFor("startTime", 4);
+
+        for (int energy = 7; energy >= 0; energy--)
         {
             play.Do("press SinglePlayerGameController.PlayAgain", "wait 0.1");
         }
