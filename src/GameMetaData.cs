@@ -62,7 +62,7 @@ public class GameMetadata
         return playerSkin;
     }
 
-    public Stadium GetStaidumByName(string stadium)
+    public Stadium GetStadiumByName(string stadium)
     {
         Stadium _stadium = null;
 

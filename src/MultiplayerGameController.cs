@@ -490,7 +490,7 @@ public class MultiplayerGameController : Photon.MonoBehaviour
 
         totalScore = 0;
 
-        float stadiumBonus = _metadata.GetStaidumByName(GameState.Instance.CurrentStadium).ScoreMult;
+        float stadiumBonus = _metadata.GetStadiumByName(GameState.Instance.CurrentStadium).ScoreMult;
 		int characterBonus = Mathf.CeilToInt (GameState.Instance.Player.Skins.Count * 0.1f * (_role == Role.Batting ? score : targetScore));
 
         if(!forceWon)

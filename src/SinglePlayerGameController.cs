@@ -385,7 +385,7 @@ public class SinglePlayerGameController : Photon.MonoBehaviour
             // 70.5 + 15 = 85.5, shown as 86.
             int totalCharacterBonus = Mathf.CeilToInt(GameState.Instance.Player.Skins.Count * 0.1f * score);
             // CurrentStadium must name a loaded stadium, since the lookup returns null otherwise.
-            float stadiumBonus = Singleton<GameDataHandler>.Instance.MetaData.GetStaidumByName(GameState.Instance.CurrentStadium).ScoreMult;
+            float stadiumBonus = Singleton<GameDataHandler>.Instance.MetaData.GetStadiumByName(GameState.Instance.CurrentStadium).ScoreMult;
 
             float finalScore = score * stadiumBonus + totalCharacterBonus;
             GameLogs.Log("Final Score : " + finalScore.ToString(), LogType.Normal);

@@ -20,9 +20,9 @@ public class RulesTests
     public void MetadataLooksUpByNameOncePopulated()
     {
         GameMetadata metadata = JsonConvert.DeserializeObject<GameMetadata>(Resource("GameMetaData.json"));
-        Assert.Null(metadata.GetStaidumByName("Lahore"));
+        Assert.Null(metadata.GetStadiumByName("Lahore"));
         metadata.PopulateDataToDictionary();
-        Assert.Equal(1.2f, metadata.GetStaidumByName("Lahore").ScoreMult);
+        Assert.Equal(1.2f, metadata.GetStadiumByName("Lahore").ScoreMult);
         Assert.Equal("Saeen", metadata.GetPlayerSkinByName("Saeen").Name);
         Assert.Equal("EnergyRefill", metadata.InApps[metadata.InApps.Count - 2].Name);
         Assert.Null(metadata.GetInAppByName("Nothing"));
