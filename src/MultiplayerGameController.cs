@@ -836,11 +836,11 @@ public class MultiplayerGameController : Photon.MonoBehaviour
         {
             index = 4;
         }
-        this.photonView.RPC("BoradcastBallType", PhotonTargets.All, index);
+        this.photonView.RPC("BroadcastBallType", PhotonTargets.All, index);
     }
 
     [RPC]
-    public void BoradcastBallType(int type)
+    public void BroadcastBallType(int type)
     {
         switch(type)
         {
