@@ -31,12 +31,12 @@ public class StoreServiceTest : MonoBehaviour {
 			Debug.Log("RegisterUser Response"+FGJson.ToJson(response));
 			// Runs whether or not registration succeeded, because the response is only logged and
 			// never checked.
-			StartLeaderBoardTest(randomUser,"YOUR_TEST_PASSWORD");
+			StartStoreTest(randomUser,"YOUR_TEST_PASSWORD");
 			
 			});
 	
 	}
-	private void StartLeaderBoardTest(string username,string password){
+	private void StartStoreTest(string username,string password){
 		
 		// store stays null until this line runs, so the test methods below must only be called
 		// from here on.
