@@ -494,9 +494,9 @@ public class SinglePlayerGameController : Photon.MonoBehaviour
         {
 
             KeyValuePair<string, EventDelegate.Callback> emptyButtonCallback = new KeyValuePair<string, EventDelegate.Callback>("OK", EmptyCallBack);
-            KeyValuePair<string, EventDelegate.Callback> minunsButtonCallback = new KeyValuePair<string, EventDelegate.Callback>("Buy", GetEnergyRefillCallBack);
+            KeyValuePair<string, EventDelegate.Callback> buyButtonCallback = new KeyValuePair<string, EventDelegate.Callback>("Buy", GetEnergyRefillCallBack);
             Singleton<PopupManager>.Instance.ShowPopup(PopupConstants.PopupType.TwoButton,
-                "You're out of Energy!", emptyButtonCallback, minunsButtonCallback);
+                "You're out of Energy!", emptyButtonCallback, buyButtonCallback);
         }
     }
 
