@@ -1053,13 +1053,13 @@ public class MultiplayerGameController : Photon.MonoBehaviour
         }
         else
         {
-            Application.LoadLevel(0);
+            Application.LoadLevel((int)GameScenes.MainMenuScene);
         }
     }
 
     void RoomLeft()
     {
-        Application.LoadLevel(0);
+        Application.LoadLevel((int)GameScenes.MainMenuScene);
         Singleton<PopupManager>.Instance.HideLoadingPopup();
     }
 

@@ -488,7 +488,7 @@ public class SinglePlayerGameController : Photon.MonoBehaviour
             // scene reloads.
             PlayerPrefs.SetInt("PlayerEnergyKey", --GameState.Instance.PlayerEnergy);
 
-            Application.LoadLevel(1);
+            Application.LoadLevel((int)GameScenes.SinglePlayerScene);
         }
         else
         {
@@ -505,7 +505,7 @@ public class SinglePlayerGameController : Photon.MonoBehaviour
         Singleton<AnalyticsManager>.Instance.LogEvent("SingleplayerHome");
         // Stops every running tween so none outlive the scene.
         HOTween.Kill();
-        Application.LoadLevel(0);
+        Application.LoadLevel((int)GameScenes.MainMenuScene);
         // timeScale is global and survives scene loads, so a pause would otherwise carry into the
         // menu.
         if (Time.timeScale < 1)
@@ -568,7 +568,7 @@ public class SinglePlayerGameController : Photon.MonoBehaviour
         Singleton<AnalyticsManager>.Instance.LogEvent("EnergyRefillSinglePlayer");
         MainMenuUIHandler.uiToLoad = GameUI.InAppsUI;
         HOTween.Kill();
-        Application.LoadLevel(0);
+        Application.LoadLevel((int)GameScenes.MainMenuScene);
         if (Time.timeScale < 1)
         {
             Time.timeScale = 1;
