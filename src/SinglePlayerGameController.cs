@@ -93,7 +93,7 @@ public class SinglePlayerGameController : Photon.MonoBehaviour
         _metadata = Singleton<GameDataHandler>.Instance.MetaData;
         _batsman.GetComponent<Animator>().runtimeAnimatorController = Resources.Load("Players/" + GameState.Instance.CurrentSkin) as RuntimeAnimatorController;
 
-        GameObject stadium = Instantiate(Resources.Load("Stadiums/" + GameState.Instance.CurrentStadium) as GameObject) as GameObject;
+        Instantiate(Resources.Load("Stadiums/" + GameState.Instance.CurrentStadium));
 
         foreach (UISprite wicket in wickets)
         {
